@@ -1,0 +1,13 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public enum FadeStates
+{
+	FadeIn,
+	FadePause,
+	FadeOut
+}
+
+public class Talker : MonoBehaviour 
+{
+}
