@@ -1,6 +1,8 @@
 using UnityEngine;
 using System.Collections;
 
+public enum AdTypes { Admob, Adad, Chartboost, Tapsell }
+
 /// <summary>
 /// Picks ad providers for the current store in Awake and forwards banner, full-screen and
 /// rewarded-video calls to them. Each provider array is tried in its configured order, so an

@@ -1,5 +1,7 @@
 using UnityEngine;
 
+public enum Anchors { Left, Right, Up, Down }
+
 /// <summary>
 /// Moves this object onto one edge of TargetCamera's view, once at Start; the other coordinate is
 /// kept.

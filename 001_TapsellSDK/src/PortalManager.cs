@@ -1,5 +1,7 @@
 using UnityEngine;
 
+public enum PortalNames { Apple, Play, Bazaar, PlayBazaar }
+
 public class PortalManager : MonoBehaviour
 {
     /// <summary>

@@ -3,6 +3,11 @@ using Soomla.Store;
 using TapsellSDK;
 using UnityEngine;
 
+// StoreManager raises the purchase names and ShopManager switches on the state names: each purchase
+// name is the state its listener handles (a restore that brought something back has no branch there).
+public enum PurchaseState { Succeed, Restored, FailedOrInvalid, Canceled, Pending, RestoreSuccessful,
+    PurchaseSuccessful = Succeed, PurchaseSuccessfulNoAlarm = Restored, PurchaseFailed = FailedOrInvalid, RestoreFailed = FailedOrInvalid }
+
 public class StoreManager : MonoBehaviour
 {
     public ProductData[] ProductsArr;

@@ -36,6 +36,7 @@ public class LogoScene : MonoBehaviour
 	// Use this for initialization
 	private void Start ()
 	{
+		_myFadeState = FadeStates.FadeIn;
 	}
 	
 	// Update is called once per frame

@@ -1,13 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-public enum FadeStates
-{
-	FadeIn,
-	FadePause,
-	FadeOut
-}
-
 public class Talker : MonoBehaviour 
 {
 }

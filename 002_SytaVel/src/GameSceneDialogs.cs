@@ -1,9 +1,0 @@
-using UnityEngine;
-using UnityEngine.UI;
-
-
-public enum GameSceneDialogs
-{
-    Pause,
-    GameOver
-}

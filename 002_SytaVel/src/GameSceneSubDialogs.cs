@@ -1,8 +1,0 @@
-/// <summary>
-/// Implicit numbering from zero; new members go at the end to keep existing values.
-/// </summary>
-public enum GameSceneSubDialogs
-{
-  VideoAdCanceled,
-  VideoAdCompleted,
-}
