@@ -67,6 +67,7 @@ namespace TapsellSDK
         {
             ads.Clear();
             rewardListener = null;
+            lastAd = 0;
         }
     }
 }

@@ -9,11 +9,13 @@ using Xunit;
 
 public static class Play
 {
-    /// <summary>A new run of the game, from its start to the menu.</summary>
-    public static void Start()
+    /// <summary>A new run of the game, from its start to the menu, with these settings ("NAME=value").</summary>
+    public static void Start(params string[] settings)
     {
         foreach (var setting in new[] { "GAME_NETWORK", "GAME_AD_AVAILABLE", "GAME_AD_WATCHED", "GAME_GAMES_URL", "GAME_DATA" })
             Environment.SetEnvironmentVariable(setting, null);
+        foreach (var setting in settings)
+            Environment.SetEnvironmentVariable(setting.Split('=')[0], setting.Split('=')[1]);
         EngineHost.Reset();
         UnityEngine.Random.InitState(7);
         ManagersLoader.InitOnce = false;
