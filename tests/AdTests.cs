@@ -5,15 +5,6 @@ using Xunit;
 
 public class AdTests
 {
-    static int count(string text) { return Play.Output.Split(text).Length - 1; }
-
-    static void LoseRound()
-    {
-        Play.Do("EatBtn OnEatButtonEvent true");
-        for (int i = 0; i < 600 && !Play.Shown("GameOverDialog"); i++) Play.Do("wait 0.05");
-        Play.Do("wait 0.1");
-    }
-
     [Fact]
     public void RewardedVideoFromTheMenuAddsCoinsWhenWatchedToTheEnd()
     {
@@ -60,7 +51,7 @@ public class AdTests
             Assert.Equal(new[] { true }, announced);
             Play.Do("MainPanel OnVideoAdClick", "YesBtn OnPositiveButtonClick", "wait 0.1");
             Assert.Equal(new[] { true, false, true }, announced);
-            Assert.Equal(2, count("[tapsell] request an ad"));
+            Assert.Equal(2, Play.Count("[tapsell] request an ad"));
         }
         finally { AdManager.OnVideoAdAvailabilityChangeEvent -= listener; }
     }
@@ -70,10 +61,10 @@ public class AdTests
     {
         Play.Start("GAME_AD_AVAILABLE=no");
         Play.Do("wait 25");
-        Assert.Equal(1, count("[tapsell] request an ad"));
+        Assert.Equal(1, Play.Count("[tapsell] request an ad"));
         Environment.SetEnvironmentVariable("GAME_AD_AVAILABLE", "yes");
         Play.Do("wait 5");
-        Assert.Equal(2, count("[tapsell] request an ad"));
+        Assert.Equal(2, Play.Count("[tapsell] request an ad"));
         Assert.True(AdManager.Instance.IsVideoAvailable());
     }
 
@@ -82,7 +73,7 @@ public class AdTests
     {
         Play.Start();
         Play.Do("wait 60", "MainPanel OnPlayClick", "Level0 OnLevelBtnClick 0", "wait 1");
-        LoseRound();
+        Play.LoseRound();
         Assert.Contains("[tapsell] showing ad1 (back disabled)", Play.Output);
         Assert.Equal(Says.VideoAdCompleted + "20", Play.Dialog);
         Play.Do("OkBtn OnPositiveButtonClick");
@@ -95,19 +86,19 @@ public class AdTests
     {
         Play.Start();
         Play.Do("MainPanel OnPlayClick", "Level0 OnLevelBtnClick 0", "wait 1");
-        LoseRound();
+        Play.LoseRound();
         Play.Do("GameOverDialog OnResetBtnClick", "wait 60");
         var shop = ShopManager.Instance;
         foreach (Action<bool> bought in new Action<bool>[] { b => shop.IsAllLevelPurchased = b, b => shop.IsNewAllLevelPurchased = b, b => shop.IsCoinPackagePurchased = b })
         {
             bought(true);
-            LoseRound();
+            Play.LoseRound();
             bought(false);
             Play.Do("GameOverDialog OnResetBtnClick");
         }
-        Assert.Equal(0, count("[tapsell] showing"));
-        LoseRound();
-        Assert.Equal(1, count("[tapsell] showing"));
+        Assert.Equal(0, Play.Count("[tapsell] showing"));
+        Play.LoseRound();
+        Assert.Equal(1, Play.Count("[tapsell] showing"));
     }
 
     [Fact]
@@ -115,11 +106,11 @@ public class AdTests
     {
         Play.Start("GAME_AD_AVAILABLE=no");
         Play.Do("wait 60", "MainPanel OnPlayClick", "Level0 OnLevelBtnClick 0", "wait 1");
-        Assert.Equal(1, count("prepareInterstitial(ir.adad.client.InterstitialAdListener)"));
-        LoseRound();
+        Assert.Equal(1, Play.Count("prepareInterstitial(ir.adad.client.InterstitialAdListener)"));
+        Play.LoseRound();
         Assert.Contains("showInterstitial(com.unity3d.player.UnityPlayer.currentActivity)", Play.Output);
         Play.Do("wait 1");
-        Assert.Equal(2, count("prepareInterstitial(ir.adad.client.InterstitialAdListener)"));
+        Assert.Equal(2, Play.Count("prepareInterstitial(ir.adad.client.InterstitialAdListener)"));
     }
 
     [Fact]

@@ -31,6 +31,15 @@ public static class Play
     public static bool Shown(string name) { var go = Host.Find(name); return go != null && go.activeInHierarchy; }
     public static string Text(string name) { return Host.Find(name).GetComponent<Text>().text; }
     public static string Output { get { return EngineHost.Output.ToString(); } }
+    public static int Count(string text) { return Output.Split(text).Length - 1; }
+
+    /// <summary>Eats in a round until somebody looks, and waits for the game over dialog.</summary>
+    public static void LoseRound()
+    {
+        Do("EatBtn OnEatButtonEvent true");
+        for (int i = 0; i < 600 && !Shown("GameOverDialog"); i++) Do("wait 0.05");
+        Do("wait 0.1");
+    }
 
     /// <summary>The open sub-dialog's first line, or null when none is open.</summary>
     public static string Dialog
