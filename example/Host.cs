@@ -18,7 +18,7 @@ public static class Host
     {
         Scenes.Register();
         EngineHost.LoadFirst("logo");
-        Wait(1.5f);
+        Wait(0.5f);
         EngineHost.Print(Show());
         for (int frame = 0; frame < 60 / FrameTime && !EngineHost.LoadedScenes.Any(s => s.name == "main"); frame++)
             EngineHost.Frame(FrameTime);

@@ -29,7 +29,7 @@ namespace UnityEngine
         static int building, lastId;
         internal static int makingPrefab;
         internal static int frameCount;
-        internal static double time, unscaledTime;
+        internal static double time;
         internal static readonly List<AudioSource> playing = new List<AudioSource>();
 
         /// <summary>Everything printed since the last Reset: logs, opened links, audio, device and service calls.</summary>
@@ -80,7 +80,7 @@ namespace UnityEngine
             playing.Clear();
             sceneToLoad = null;
             building = makingPrefab = frameCount = 0;
-            time = unscaledTime = 0;
+            time = 0;
             Time.timeScale = 1;
             Time.deltaTime = 0;
             Time.maximumDeltaTime = 1f / 3f;
@@ -162,7 +162,6 @@ namespace UnityEngine
         public static void Frame(float dt)
         {
             frameCount++;
-            unscaledTime += dt;
             Time.deltaTime = Math.Min(dt, Time.maximumDeltaTime) * Time.timeScale;
             time += Time.deltaTime;
 
@@ -414,16 +413,7 @@ namespace UnityEngine
         static void destroyNow(Object obj)
         {
             if (!obj) return;
-            var go = obj as GameObject;
-            if (go == null)
-            {
-                var c = (Component)obj;
-                disable(c);
-                if (c.awoken) call(c, "OnDestroy");
-                c.destroyed = true;
-                c.gameObject.components.Remove(c);
-                return;
-            }
+            var go = (GameObject)obj;
             if (go.activeInHierarchy) deactivate(go);
             each(go, o =>
             {

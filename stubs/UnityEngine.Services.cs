@@ -210,7 +210,7 @@ namespace UnityEngine
         readonly List<string> triggers = new List<string>();
         readonly Dictionary<string, int> ints = new Dictionary<string, int>();
 
-        public int PlayCount { get; private set; }
+        int played;
         public IList<string> Triggers { get { return triggers.AsReadOnly(); } }
 
         public void SetTrigger(string name)
@@ -220,19 +220,14 @@ namespace UnityEngine
         }
         public void ResetTrigger(string name) { triggers.Remove(name); }
         public void SetInteger(string name, int value) { ints[name] = value; }
-        public int GetInteger(string name)
-        {
-            int value;
-            return ints.TryGetValue(name, out value) ? value : 0;
-        }
-        public void Play(int stateNameHash) { PlayCount++; }
+        public void Play(int stateNameHash) { played++; }
 
         public override string ToString()
         {
             var text = new StringBuilder("Animator");
             if (triggers.Count > 0) text.Append(" triggers: " + string.Join(", ", triggers));
             foreach (var pair in ints) text.Append(" " + pair.Key + "=" + pair.Value);
-            if (PlayCount > 0) text.Append(" played " + PlayCount + "x");
+            if (played > 0) text.Append(" played " + played + "x");
             return text.ToString();
         }
 
@@ -292,11 +287,10 @@ namespace UnityEngine
     public sealed class Sprite : Object
     {
         public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, rect = rect, name = texture.name };
+            return new Sprite { texture = texture, name = texture.name };
         }
 
         public override string ToString() { return name + " " + texture.width + "x" + texture.height; }

@@ -9,11 +9,13 @@ using Xunit;
 
 public static class Play
 {
-    /// <summary>A new run of the game, from its start to the menu, with these settings ("NAME=value").</summary>
+    /// <summary>A new run of the game, from its start to the menu, with these settings ("NAME=value").
+    /// The games list is a missing file unless a setting names one, so that no test reads the network.</summary>
     public static void Start(params string[] settings)
     {
-        foreach (var setting in new[] { "GAME_NETWORK", "GAME_AD_AVAILABLE", "GAME_AD_WATCHED", "GAME_GAMES_URL", "GAME_DATA" })
+        foreach (var setting in new[] { "GAME_NETWORK", "GAME_AD_AVAILABLE", "GAME_AD_WATCHED", "GAME_DATA" })
             Environment.SetEnvironmentVariable(setting, null);
+        Environment.SetEnvironmentVariable("GAME_GAMES_URL", "file://" + System.IO.Path.Combine(System.IO.Path.GetTempPath(), "no-games-list.txt"));
         foreach (var setting in settings)
             Environment.SetEnvironmentVariable(setting.Split('=')[0], setting.Split('=')[1]);
         EngineHost.Reset();
