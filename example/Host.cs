@@ -44,8 +44,12 @@ public static class Host
         if (words[0] == "show") EngineHost.Print(Show());
         else if (words[0] == "wait" && words.Length == 2) Wait(float.Parse(words[1], CultureInfo.InvariantCulture));
         else if (words.Length < 2) return refuse("commands: wait <seconds> | show | <object> <method> [arguments]");
-        else if (Tap(words[0], words[1], words.Skip(2).ToArray())) EngineHost.Frame(FrameTime);
-        else return false;
+        else
+        {
+            bool tapped = false;
+            EngineHost.Frame(FrameTime, () => tapped = tap(words[0], words[1], words.Skip(2).ToArray()));
+            return tapped;
+        }
         return true;
     }
 
@@ -56,8 +60,8 @@ public static class Host
             EngineHost.Frame(FrameTime);
     }
 
-    /// <summary>Calls a public method of a script on the object or above it, if a player could tap the object now.</summary>
-    public static bool Tap(string objectName, string method, params string[] arguments)
+    // Calls a public method of a script on the object or above it, if a player could tap the object now.
+    static bool tap(string objectName, string method, params string[] arguments)
     {
         var target = Find(objectName);
         if (target == null) return refuse("there is no " + objectName);

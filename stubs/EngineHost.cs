@@ -158,8 +158,9 @@ namespace UnityEngine
             Print("[scene] " + name + " loaded");
         }
 
-        /// <summary>One frame of dt seconds of real time; game time follows Time.timeScale.</summary>
-        public static void Frame(float dt)
+        /// <summary>One frame of dt seconds of real time; game time follows Time.timeScale. The player's
+        /// input, if any, comes after Start and before Update, as the engine's event system takes it.</summary>
+        public static void Frame(float dt, Action input = null)
         {
             frameCount++;
             Time.deltaTime = Math.Min(dt, Time.maximumDeltaTime) * Time.timeScale;
@@ -178,6 +179,7 @@ namespace UnityEngine
             }
 
             runStarts();
+            if (input != null) Guard(input);
 
             updaters.RemoveAll(b => b.destroyed);
             var current = updaters.ToArray();
