@@ -421,7 +421,6 @@ namespace UnityEngine
             {
                 foreach (var c in o.components.ToArray())
                 {
-                    if (c is MonoBehaviour mono) StopCoroutines(mono);
                     if (c.awoken) call(c, "OnDestroy");
                     c.destroyed = true;
                 }
