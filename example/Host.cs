@@ -60,27 +60,41 @@ public static class Host
             EngineHost.Frame(FrameTime);
     }
 
-    // Calls a public method of a script on the object or above it, if a player could tap the object now.
+    // Calls a public method of a script on the object or above it, if a player could tap the object now;
+    // an object that no canvas covers takes only an animation event, on its own scripts.
     static bool tap(string objectName, string method, params string[] arguments)
     {
         var target = Find(objectName);
         if (target == null) return refuse("there is no " + objectName);
         if (!target.activeInHierarchy) return refuse(objectName + " is not on screen");
+        bool covered = false;
         for (var t = target.transform; t != null; t = t.parent)
         {
             var raycaster = t.gameObject.GetComponent<GraphicRaycaster>();
             if (raycaster == null) continue;
             if (!raycaster.enabled) return refuse(objectName + " takes no taps now: the raycaster of " + t.name + " is off");
+            covered = true;
             break;
         }
-        for (var t = target.transform; t != null; t = t.parent)
+        // Under no canvas, only an animation event: the object's own animator calls the scripts on that object alone.
+        if (!covered && target.GetComponent<Animator>() == null)
+            return refuse(objectName + " takes no taps: no canvas covers it, and it has no animator for an animation event");
+        for (var t = target.transform; t != null && (covered || t == target.transform); t = t.parent)
             foreach (var script in t.gameObject.GetComponents<MonoBehaviour>())
             {
                 var found = script.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
-                    .FirstOrDefault(m => m.Name == method && m.GetParameters().Length == arguments.Length);
+                    .FirstOrDefault(m => m.Name == method && !m.IsSpecialName && m.GetParameters().Length == arguments.Length);
                 if (found == null) continue;
-                var values = found.GetParameters()
-                    .Select((p, i) => Convert.ChangeType(arguments[i], p.ParameterType, CultureInfo.InvariantCulture)).ToArray();
+                object[] values;
+                try
+                {
+                    values = found.GetParameters()
+                        .Select((p, i) => Convert.ChangeType(arguments[i], p.ParameterType, CultureInfo.InvariantCulture)).ToArray();
+                }
+                catch (Exception e) when (e is FormatException || e is InvalidCastException || e is OverflowException)
+                {
+                    return refuse(method + " takes " + string.Join(", ", found.GetParameters().Select(p => p.ParameterType.Name)) + ": " + string.Join(" ", arguments) + " can't be read so");
+                }
                 EngineHost.Guard(() => found.Invoke(script, values));
                 return true;
             }
