@@ -42,7 +42,12 @@ public static class Host
         var words = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
         if (words.Length == 0 || words[0].StartsWith("#")) return true;
         if (words[0] == "show") EngineHost.Print(Show());
-        else if (words[0] == "wait" && words.Length == 2) Wait(float.Parse(words[1], CultureInfo.InvariantCulture));
+        else if (words[0] == "wait" && words.Length == 2)
+        {
+            if (!float.TryParse(words[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out float seconds))
+                return refuse("wait takes seconds: " + words[1] + " can't be read so");
+            Wait(seconds);
+        }
         else if (words.Length < 2) return refuse("commands: wait <seconds> | show | <object> <method> [arguments]");
         else
         {
