@@ -16,6 +16,11 @@ public class TV : MonoBehaviour
 		Looker.OnGoBusyEvent += Looker_OnGoBusyEvent;
 	}
 
+	void OnDestroy()
+	{
+		Looker.OnGoBusyEvent -= Looker_OnGoBusyEvent;
+	}
+
 	private void Looker_OnGoBusyEvent(Looker looker)
 	{
 		if (looker == ChannelChangerLooker)
