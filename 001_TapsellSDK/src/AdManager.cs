@@ -136,6 +136,7 @@ public class AdManager : MonoBehaviour {
                     break;
             }
         }
+        _bannerAdsArr = System.Array.FindAll(_bannerAdsArr, ad => ad != null);
     }
     void initFullScreenAds(AdTypes[] types)
     {
@@ -159,6 +160,7 @@ public class AdManager : MonoBehaviour {
                     break;
             }
         }
+        _fullScreenAdsArr = System.Array.FindAll(_fullScreenAdsArr, ad => ad != null);
     }
     void initVideoAds(AdTypes[] types)
     {
@@ -177,6 +179,7 @@ public class AdManager : MonoBehaviour {
                     break;
             }
         }
+        _videoAdsArr = System.Array.FindAll(_videoAdsArr, ad => ad != null);
     }
     public void CreateBanner()
     {
@@ -426,7 +429,7 @@ public class AdManager : MonoBehaviour {
         }
 
         /// <summary>
-        /// CreateBanner may run before Start, so both paths initialize on demand.
+        /// CreateBanner and the other calls may run before Start, so each path initializes on demand.
         /// </summary>
         void Start()
         {
@@ -465,17 +468,28 @@ public class AdManager : MonoBehaviour {
         }
         public void SetShow(bool show)
         {
-            // SetShow before initialization throws, since adadUnityObject is still null.
+            if (!adadInitialized)
+            {
+                initinalize();
+            }
             adadUnityObject.Call(show ? "enableBannerAds" : "disableBannerAds");
         }
         public void PrepareFullScreenAd()
         {
+            if (!adadInitialized)
+            {
+                initinalize();
+            }
             adadUnityObject.Call("prepareInterstitial", new object[]{
                 new InterstitialAdListener()
             });
         }
         public void ShowFullScreenAd()
         {
+            if (!adadInitialized)
+            {
+                initinalize();
+            }
             adadUnityObject.Call("showInterstitial", activity);
         }
     }
@@ -538,8 +552,8 @@ public class AdManager : MonoBehaviour {
             TapsellSDK.Tapsell.requestAd(AdManager.Instance.TapsellZoneId, true
                , delegate(TapsellSDK.TapsellResult _result)
                {
-                   setAvailblity(true);
                    adId = _result.adId;
+                   setAvailblity(true);
                }
                , delegate(string _zoneId)
                {
