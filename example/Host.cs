@@ -152,7 +152,7 @@ public static class Host
             else if (c is GUIText guiText) parts.Add("\"" + guiText.text.Replace("\n", "\\n") + "\"");
             else if (c is Image image) parts.Add("Image " + image.color + (image.sprite ? " sprite " + image.sprite : ""));
             else if (c is Animator) parts.Add(c.ToString());
-            else if (c is GraphicRaycaster) parts.Add("raycaster " + (((GraphicRaycaster)c).enabled ? "on" : "off"));
+            else if (c is GraphicRaycaster raycaster) parts.Add("raycaster " + (raycaster.enabled ? "on" : "off"));
             else if (c is MonoBehaviour) parts.Add("[" + c.GetType().Name + "]");
         }
         text.AppendLine(new string(' ', depth * 2) + string.Join(" ", parts));

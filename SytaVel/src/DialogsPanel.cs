@@ -51,7 +51,7 @@ public class DialogsPanel : MonoBehaviour
 
         for (int h = 0; h < _packParentsArr.Length; h++)
         {
-            _packParentsArr[h] = (GameObject)Instantiate(PackParentObjPrefab);
+            _packParentsArr[h] = Instantiate(PackParentObjPrefab);
             _packParentsArr[h].name = "pack" + h;
 
             _packParentsArr[h].transform.SetParent(transform, false);
@@ -62,7 +62,7 @@ public class DialogsPanel : MonoBehaviour
                 for (int j = 0; j < ColumnCount; j++)
                 {
 
-                    _allDialogsBtnsArr[index] = (DialogAudioBtn)Instantiate(DialogAudioBtnPrefab);
+                    _allDialogsBtnsArr[index] = Instantiate(DialogAudioBtnPrefab);
 
                     _allDialogsBtnsArr[index].transform.SetParent(_packParentsArr[h].transform, false);
                     _allDialogsBtnsArr[index].transform.localPosition = new Vector3(j * HorizontalDistance, -i * VerticalDistance, 0) - center;

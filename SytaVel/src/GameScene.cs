@@ -134,7 +134,7 @@ public class GameScene : MonoBehaviour
     private bool 									isDelayedForFirstTime 
 	{
 		set { PlayerPrefs.SetInt(isDelayedForFirstTimeString, value ? 1 : 0); }
-		get { return PlayerPrefs.GetInt(isDelayedForFirstTimeString, 0) == 1 ? true : false; }
+		get { return PlayerPrefs.GetInt(isDelayedForFirstTimeString, 0) == 1; }
 	}
 	
 	public static GameState CurrentState { get{ return GameScene._currentState; } }
@@ -176,7 +176,7 @@ public class GameScene : MonoBehaviour
 		// MainCharacter Generation
 		if( MainManager.Instance.SelectedLevelIndex == 7)
 		{
-			_myMainCharacter = Instantiate(MainCharacterAroosiPrefab) as MainCharacter;
+			_myMainCharacter = Instantiate(MainCharacterAroosiPrefab);
 			
 			// Enable music
             Level8MusicAudioSource.Play();
@@ -184,11 +184,11 @@ public class GameScene : MonoBehaviour
 		else
 		{
 			if( MainManager.Instance.SelectedLevelIndex == 6)
-				_myMainCharacter = Instantiate(MainCharacterKhatmPrefab) as MainCharacter;
+				_myMainCharacter = Instantiate(MainCharacterKhatmPrefab);
 			else if( MainManager.Instance.SelectedLevelIndex == 5)
-				_myMainCharacter = Instantiate(MainCharacterEftariPrefab) as MainCharacter;
+				_myMainCharacter = Instantiate(MainCharacterEftariPrefab);
 			else
-				_myMainCharacter = Instantiate(MainCharacterAllPrefab) as MainCharacter;
+				_myMainCharacter = Instantiate(MainCharacterAllPrefab);
 				
 			// Enable music
             GameMusicAudioSource.Play();

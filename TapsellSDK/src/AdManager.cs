@@ -114,18 +114,17 @@ public class AdManager : MonoBehaviour {
     //types is array of types that exists and we want have access to
     void initBannerAds(AdTypes[] types)
     {
-        var gameobject = gameObject;
         _bannerAdsArr = new BannerAdInterface[types.Length];
         for (int i = 0; i < _bannerAdsArr.Length; i++)
         {
             switch (types[i])
             {
                 case AdTypes.Admob:
-                    _bannerAdsArr[i] = gameobject.AddComponent<AdmobBanner>();
+                    _bannerAdsArr[i] = gameObject.AddComponent<AdmobBanner>();
                     _bannerAdsArr[i].Init(IsTesting, TestDevices);
                     break;
                 case AdTypes.Adad:
-                    _bannerAdsArr[i] = gameobject.AddComponent<AdadBanner>();
+                    _bannerAdsArr[i] = gameObject.AddComponent<AdadBanner>();
                     // Kept in a public field so callers can reach the Adad interstitial methods,
                     // which are not part of BannerAdInterface.
                     MyAdadBanner = (AdadBanner)_bannerAdsArr[i];
@@ -140,18 +139,17 @@ public class AdManager : MonoBehaviour {
     }
     void initFullScreenAds(AdTypes[] types)
     {
-        var gameobject = gameObject;
         _fullScreenAdsArr = new FullScreenAdInterface[types.Length];
         for (int i = 0; i < _fullScreenAdsArr.Length; i++)
         {
             switch (types[i])
             {
                 case AdTypes.Admob:
-                    _fullScreenAdsArr[i] = gameobject.AddComponent<AdmobFullScreen>();
+                    _fullScreenAdsArr[i] = gameObject.AddComponent<AdmobFullScreen>();
                     _fullScreenAdsArr[i].Init(IsTesting, TestDevices);
                     break;
                 case AdTypes.Chartboost:
-                    _fullScreenAdsArr[i] = gameobject.AddComponent<ChartboostFullScreen>();
+                    _fullScreenAdsArr[i] = gameObject.AddComponent<ChartboostFullScreen>();
                     // Both platform key pairs are passed, whatever the current portal is.
                     _fullScreenAdsArr[i].Init(AndroidChartboostAppId, AndroidChartboostAppSignature, AppleChartboostAppId, AppleChartboostAppSignature);
                     break;
@@ -164,14 +162,13 @@ public class AdManager : MonoBehaviour {
     }
     void initVideoAds(AdTypes[] types)
     {
-        var gameobject = gameObject;
         _videoAdsArr = new VideoAdInterface[types.Length];
         for (int i = 0; i < _videoAdsArr.Length; i++)
         {
             switch (types[i])
             {
                 case AdTypes.Tapsell:
-                    _videoAdsArr[i] = gameobject.AddComponent<TapsellVideo>();
+                    _videoAdsArr[i] = gameObject.AddComponent<TapsellVideo>();
                     _videoAdsArr[i].Init();
                     break;
                 default:
