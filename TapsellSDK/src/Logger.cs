@@ -14,12 +14,12 @@ public class Logger : MonoBehaviour
 
     void Awake()
     {
-        GameObject gameObject = new GameObject("LogDisplay");
-        gameObject.transform.parent = this.transform;
-        _gText = gameObject.AddComponent<GUIText>();
+        GameObject logDisplayObj = new GameObject("LogDisplay");
+        logDisplayObj.transform.parent = this.transform;
+        _gText = logDisplayObj.AddComponent<GUIText>();
         // Position is in GUIText viewport space (0 to 1); the default 0.75 is three quarters up
         // the screen.
-        gameObject.transform.localPosition = Position;
+        logDisplayObj.transform.localPosition = Position;
         _gText.fontSize = 24;
         _gText.anchor = UnityEngine.TextAnchor.LowerLeft;
         // The event is static, so every live Logger shows every message. OnDestroy unsubscribes so

@@ -120,13 +120,13 @@ namespace SytaVel{
 			for (int i=0;i<games.Count;i++){
 				if (games[i].id == null || games[i].id.ToLower() == bundleID)
 					continue;
-				string fileUrl = Application.persistentDataPath + "/SytaVel/" + System.IO.Path.GetFileName(games [i].imageUrl);
-				string directory = System.IO.Path.GetDirectoryName (fileUrl);
+				string filePath = Application.persistentDataPath + "/SytaVel/" + System.IO.Path.GetFileName(games [i].imageUrl);
+				string directory = System.IO.Path.GetDirectoryName (filePath);
 				if (!System.IO.Directory.Exists (directory))
 					System.IO.Directory.CreateDirectory (directory);
 				WWW www;
-				if (System.IO.File.Exists (fileUrl)) {
-					www = new WWW ("file:///" + fileUrl);
+				if (System.IO.File.Exists (filePath)) {
+					www = new WWW ("file:///" + filePath);
 					yield return www;
 					if (string.IsNullOrEmpty (www.error)) {
 						games [i].image = Sprite.Create (www.texture, new Rect (0, 0, www.texture.width, www.texture.height), new Vector2 (0, 0));
@@ -138,14 +138,14 @@ namespace SytaVel{
 					}
 					else {
 						if (isDebugEnabled)
-							DebugText ("Error fetching file from local disk, game " + games [i].gameTitle +", image url=" + fileUrl + " , error=" + www.error);
+							DebugText ("Error fetching file from local disk, game " + games [i].gameTitle +", image url=" + filePath + " , error=" + www.error);
 					}
 				}
 				else {
 					www = new WWW (games [i].imageUrl);
 					yield return www;
 					if (string.IsNullOrEmpty (www.error)) {
-						SaveTextureToFile (www.texture, fileUrl);
+						SaveTextureToFile (www.texture, filePath);
 						games [i].image = Sprite.Create (www.texture, new Rect (0, 0, www.texture.width, www.texture.height), new Vector2 (0, 0));
 						IsReady = true;
 						loadedGames.Add (i);
@@ -155,7 +155,7 @@ namespace SytaVel{
 					}
 					else {
 						if (isDebugEnabled)
-							DebugText ("Error fetching file from local disk, game " + games [i].gameTitle +", image url=" + fileUrl + " , error=" + www.error);
+							DebugText ("Error fetching file from local disk, game " + games [i].gameTitle +", image url=" + filePath + " , error=" + www.error);
 					}
 				}
 			}
@@ -182,9 +182,9 @@ namespace SytaVel{
 						possibles.Add(loadedGames [i]);
 				}
 			}
-			int game = possibles[UnityEngine.Random.Range(0,possibles.Count)];
-			seenGames [game]++;
-			OtherGamesSceneController.game = games[game];
+			int gameIndex = possibles[UnityEngine.Random.Range(0,possibles.Count)];
+			seenGames [gameIndex]++;
+			OtherGamesSceneController.game = games[gameIndex];
 			OtherGamesSceneController.doneAction = doneAction;
 			Instantiate(prefab);
 		}
