@@ -54,10 +54,10 @@ public class StoreTests
         var shop = ShopManager.Instance;
         SoomlaStore.AnswerPaidForTest();
         StoreManager.Instance.PurchaseItem("all");
-        Assert.Equal(new[] { 0, 1, 2, 3, 4 }, Enumerable.Range(0, 8).Where(shop.IsLevelUnlocked));
+        Assert.Equal(new[] { 0, 1, 2, 3, 4 }, Enumerable.Range(0, Scenes.NumberOfLevels).Where(shop.IsLevelUnlocked));
         SoomlaStore.AnswerPaidForTest();
         StoreManager.Instance.PurchaseItem("newall");
-        Assert.All(Enumerable.Range(0, 8), level => Assert.True(shop.IsLevelUnlocked(level)));
+        Assert.All(Enumerable.Range(0, Scenes.NumberOfLevels), level => Assert.True(shop.IsLevelUnlocked(level)));
         SoomlaStore.AnswerPaidForTest();
         StoreManager.Instance.PurchaseItem("coinpackage");
         Assert.Equal(1000, shop.CoinCount);
